@@ -17,9 +17,8 @@ namespace Elrador.Media.March
         /// <param name="password">Password.</param>
         public ConnectionDetails(string host, int hostPort, string userName, string password)
         {
-            // The host must be an absolute URI with a scheme. A bare address or a relative string
-            // throws UriFormatException, and null throws ArgumentNullException.
-            HostUri = new Uri(host);
+            // A host without a scheme gets http, and null throws ArgumentNullException.
+            HostUri = new UriBuilder(host).Uri;
             // The port comes from the separate hostPort argument rather than from the host string.
             HostUri.SetPort(hostPort);
             Username = userName;

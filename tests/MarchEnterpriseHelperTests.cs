@@ -144,7 +144,7 @@ namespace Elrador.Media.March.Tests
 
         private void Connect(string userName, string password)
         {
-            this.helper.Connect(new ConnectionDetails("http://localhost", this.port, userName, password));
+            this.helper.Connect(new ConnectionDetails("localhost", this.port, userName, password));
         }
 
         private void LogIn()
