@@ -4,7 +4,7 @@ using System;
 namespace Elrador.Media.March
 {
     /// <summary>
-    /// Event arguments for the MarchHelper.ConnectionStateChanged event.
+    /// Event arguments for the MarchEnterpriseHelper.ConnectionStateChanged event.
     /// </summary>
     public class ConnectionStateChangedEventArgs : EventArgs
     {

@@ -3,7 +3,7 @@ using System;
 namespace Elrador.Media.March
 {
     /// <summary>
-    /// Event arguments for MarchHelper.RecorderEnabledChanged event.
+    /// Event arguments for MarchEnterpriseHelper.RecorderEnabledChanged event.
     /// </summary>
     public class RecorderEnabledChangedEventArgs : EventArgs
     {

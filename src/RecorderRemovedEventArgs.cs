@@ -3,7 +3,7 @@ using System;
 namespace Elrador.Media.March
 {
     /// <summary>
-    /// Event arguments for the MarchHelper.RecorderRemoved event.
+    /// Event arguments for the MarchEnterpriseHelper.RecorderRemoved event.
     /// </summary>
     public class RecorderRemovedEventArgs : EventArgs
     {
